@@ -82,6 +82,11 @@ namespace ExponentialItemsReloaded.Tests
             Assert.Contains("Affect Tierless Items = false", written);
             Assert.Equal("Artifact of Exponents", Language.GetString(artifact.nameToken));
             Assert.Contains("[Info   :ExponentialItemsReloaded] ExponentialItemsReloaded v2.0.0 loaded (Mode: Sqrt). Artifact registered: True", output.ToString());
+            Assert.DoesNotContain("Icon file not found", output.ToString());
+            foreach (Sprite icon in new[] { artifact.smallIconSelectedSprite, artifact.smallIconDeselectedSprite })
+            {
+                Assert.Equal((64, 64), (icon.texture.width, icon.texture.height));
+            }
 
             Load(written.Replace("Stacking Mode = Sqrt", "Stacking Mode = Linear"));
 
