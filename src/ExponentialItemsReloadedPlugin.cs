@@ -555,25 +555,20 @@ namespace ExponentialItemsReloaded
                 case StackingMode.Exponential:
                 default:
                 {
-                    // Bases below 2 are raised to 2, since base 1 would never grow and Math.Log
-                    // would be undefined.
+                    // Bases below 2 are raised to 2, since base 1 would never grow.
                     int exponentBase = Math.Max(2, baseSize.Value);
 
-                    // Log of 0 is undefined, so the empty stack starts at 1.
-                    if (current == 0)
+                    // Next power of the base strictly above current, found by whole-number
+                    // multiplication so that no rounding lands on current itself. For example,
+                    // base 2 with current=4 or 5 gives 8, and the empty stack gives 1. A long
+                    // holds the last step past the cap without overflowing.
+                    long next = 1;
+                    while (next <= current)
                     {
-                        return 1;
+                        next *= exponentBase;
                     }
 
-                    // Next power of the base strictly above current. For example, base 2 with
-                    // current=5 gives floor(2.32)+1 = 3, so next = 8. With current=4 it also gives
-                    // 8.
-                    double exponent = Math.Floor(Math.Log(current, exponentBase)) + 1.0;
-                    int next = (int)Math.Pow(exponentBase, exponent);
-
-                    // If floating-point log lands just under an exact power, next can equal
-                    // current; current+1 keeps growth.
-                    return Math.Min(cap, Math.Max(current + 1, next));
+                    return (int)Math.Min(cap, next);
                 }
             }
         }

@@ -99,6 +99,7 @@ namespace ExponentialItemsReloaded.Tests
         [InlineData("Stacking Mode = Linear\nLinear Multiplier = 2", new[] { 2, 4, 6 })]
         [InlineData("Stacking Mode = Exponential\nBase Size = 2", new[] { 1, 2, 4, 8 })]
         [InlineData("Stacking Mode = Off", new[] { 1, 2, 3 })]
+        [InlineData("Stacking Mode = Exponential\nBase Size = 3", new[] { 1, 3, 9, 27, 81, 243, 729 })]
         [InlineData("Stacking Mode = Exponential\nMax Stack Size = 5", new[] { 1, 2, 4, 5, 6, 7 })]
         // Settings below their floor are raised to it.
         [InlineData("Stacking Mode = Linear\nLinear Multiplier = 0", new[] { 1, 2 })]
