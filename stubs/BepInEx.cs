@@ -31,18 +31,13 @@ namespace BepInEx
     {
         public enum DependencyFlags
         {
-            HardDependency = 1,
-            SoftDependency = 2
+            HardDependency = 1
         }
 
+        // Nothing checks dependencies here: every library the plug-in names is a stand-in beside it.
         public BepInDependency(string DependencyGUID, DependencyFlags Flags)
         {
-            this.DependencyGUID = DependencyGUID;
-            this.Flags = Flags;
         }
-
-        public string DependencyGUID { get; }
-        public DependencyFlags Flags { get; }
     }
 
     public static class Paths
@@ -53,7 +48,6 @@ namespace BepInEx
 
     public class PluginInfo
     {
-        public BepInPlugin Metadata { get; internal set; }
         public string Location { get; internal set; }
     }
 
@@ -82,7 +76,7 @@ namespace BepInEx
         protected BaseUnityPlugin()
         {
             BepInPlugin metadata = GetType().GetCustomAttribute<BepInPlugin>();
-            Info = new PluginInfo { Metadata = metadata, Location = GetType().Assembly.Location };
+            Info = new PluginInfo { Location = GetType().Assembly.Location };
             Config = new ConfigFile(Path.Combine(Paths.ConfigPath, metadata.GUID + ".cfg"));
             Logger = new ManualLogSource(metadata.Name);
         }
