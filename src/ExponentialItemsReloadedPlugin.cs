@@ -215,6 +215,9 @@ namespace ExponentialItemsReloaded
             int count
         )
         {
+            // Set just before orig runs, so the catch below never grants a second time.
+            bool origCalled = false;
+
             try
             {
                 // suppressExponentialHook is set while a boosted grant runs. Any hooked grant
@@ -222,6 +225,7 @@ namespace ExponentialItemsReloaded
                 // time.
                 if (suppressExponentialHook || !ShouldApply(self, itemIndex, count))
                 {
+                    origCalled = true;
                     orig(self, itemIndex, count);
                     return;
                 }
@@ -233,6 +237,7 @@ namespace ExponentialItemsReloaded
                 // grants fall back to the vanilla count instead of adding nothing.
                 if (target <= current)
                 {
+                    origCalled = true;
                     orig(self, itemIndex, count);
                     return;
                 }
@@ -248,6 +253,7 @@ namespace ExponentialItemsReloaded
                 {
                     // The boosted amount replaces count and is not added to it. For example, with
                     // current=4 and target=8, exactly 4 are given.
+                    origCalled = true;
                     orig(self, itemIndex, amountToGive);
                 }
                 finally
@@ -255,10 +261,11 @@ namespace ExponentialItemsReloaded
                     suppressExponentialHook = false;
                 }
             }
-            catch (Exception e)
+            catch (Exception e) when (!origCalled)
             {
-                // On any error the caller still receives its original count, so a failure never
-                // loses the pickup.
+                // On an error before the grant the caller still receives its original count, so a
+                // failure never loses the pickup. An error from orig itself reaches the caller as
+                // it would without this hook.
                 Logger.LogError(e);
                 orig(self, itemIndex, count);
             }
@@ -296,18 +303,23 @@ namespace ExponentialItemsReloaded
             float countToAdd
         )
         {
+            // Set just before orig runs, so the catch below never adds the stacks a second time.
+            bool origCalled = false;
+
             try
             {
                 // Zero or negative grants are left alone; scaling them could turn a removal or
                 // no-op into a gain.
                 if (suppressExponentialHook || countToAdd <= 0f)
                 {
+                    origCalled = true;
                     orig(self, itemIndex, countToAdd);
                     return;
                 }
 
                 if (!ShouldApplyTemporaryGrant(self, itemIndex))
                 {
+                    origCalled = true;
                     orig(self, itemIndex, countToAdd);
                     return;
                 }
@@ -319,6 +331,7 @@ namespace ExponentialItemsReloaded
 
                 if (target <= current)
                 {
+                    origCalled = true;
                     orig(self, itemIndex, countToAdd);
                     return;
                 }
@@ -336,6 +349,7 @@ namespace ExponentialItemsReloaded
 
                 try
                 {
+                    origCalled = true;
                     orig(self, itemIndex, amountToGive);
                 }
                 finally
@@ -343,7 +357,7 @@ namespace ExponentialItemsReloaded
                     suppressExponentialHook = false;
                 }
             }
-            catch (Exception e)
+            catch (Exception e) when (!origCalled)
             {
                 Logger.LogError(e);
                 orig(self, itemIndex, countToAdd);

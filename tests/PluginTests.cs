@@ -174,6 +174,39 @@ namespace ExponentialItemsReloaded.Tests
             Assert.Equal(5, inventory.GetItemCountEffective(white));
         }
 
+        // A grant that fails in the game after adding its items reaches the caller once.
+        [Fact]
+        public void FailingGrants_AreNotGivenAgain()
+        {
+            On.RoR2.Inventory.hook_GiveItem_ItemIndex_int failing = (orig, self, index, count) =>
+            {
+                orig(self, index, count);
+                throw new InvalidOperationException();
+            };
+            On.RoR2.Inventory.hook_GiveItemTemp failingTemp = (orig, self, index, count) =>
+            {
+                orig(self, index, count);
+                throw new InvalidOperationException();
+            };
+            On.RoR2.Inventory.GiveItem_ItemIndex_int += failing;
+            On.RoR2.Inventory.GiveItemTemp += failingTemp;
+            try
+            {
+                Load("[Item Filters]\nAffect Temporary Items = true\n");
+
+                Assert.Throws<InvalidOperationException>(() => inventory.GiveItem(Index("White"), 1));
+                Assert.Equal(3, inventory.GetItemCountPermanent(Index("White")));
+
+                Assert.Throws<InvalidOperationException>(() => inventory.GiveItemTemp(Index("Green"), 1f));
+                Assert.Equal(3, inventory.GetItemCountEffective(Index("Green")));
+            }
+            finally
+            {
+                On.RoR2.Inventory.GiveItem_ItemIndex_int -= failing;
+                On.RoR2.Inventory.GiveItemTemp -= failingTemp;
+            }
+        }
+
         [Fact]
         public void Pickup_IsToppedUpToTheNextTarget()
         {
