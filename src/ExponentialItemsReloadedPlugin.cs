@@ -338,7 +338,7 @@ namespace ExponentialItemsReloaded
 
                 // Never gives less than the caller asked for. A fractional incoming amount larger
                 // than the gap to the target wins.
-                float amountToGive = Math.Max(countToAdd, (float)(target - current));
+                float amountToGive = Math.Max(countToAdd, target - current);
 
                 // LogTempGrant writes regardless of the Enable Debug Logging setting.
                 LogTempGrant(
@@ -547,7 +547,7 @@ namespace ExponentialItemsReloaded
                     if (current <= 0)
                     {
                         // First pickup with factor 2.2 gives 1 + round(2.2) = 3.
-                        return Math.Min(cap, 1 + (int)Math.Round((double)factor));
+                        return Math.Min(cap, 1 + (int)Math.Round(factor));
                     }
 
                     // Inverts s = c + factor*sqrt(c) to find which step c the current stack
