@@ -522,9 +522,7 @@ namespace ExponentialItemsReloaded
                 return current;
             }
 
-            StackingMode mode = stackingMode.Value;
-
-            switch (mode)
+            switch (stackingMode.Value)
             {
                 case StackingMode.Off:
                     // Off gives one per grant, matching vanilla. The cap check above still
